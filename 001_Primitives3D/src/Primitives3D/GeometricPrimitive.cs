@@ -209,7 +209,7 @@ namespace Primitives3D
             }
 
             // 32-bit indices, one int per entry.
-            indexBuffer = new IndexBuffer(graphicsDevice, typeof(int), indices.Count, BufferUsage.None);
+            indexBuffer = new IndexBuffer(graphicsDevice, IndexElementSize.ThirtyTwoBits, indices.Count, BufferUsage.None);
             indexBuffer.SetData(indices.ToArray());
         }
 

@@ -8,7 +8,6 @@ using Primitives3D;
 using Renderer3D;
 using SceneComponents;
 using Renderer;
-using RenderHelperSamples;
 
 namespace MapTools
 {

@@ -32,8 +32,8 @@ namespace MapTools
             m_iModelInd = CharacterModelsContainer.GetModelIndex("images/fire");
 
             AnimComponent testComp = CharacterModelsContainer.GetAnimComponent(m_iModelInd);
-            // Scales the fire model to unit size; the Y component also uses ZDim.
-            m_scale = new Vector3(1 / testComp.XDim, 1 / testComp.ZDim, 1 / testComp.ZDim);
+            // Scales the fire model to unit width; Y also uses ZDim to keep its proportions.
+            m_scale = new Vector3(1f / testComp.XDim, 1f / testComp.ZDim, 1f / testComp.ZDim);
         }
 
         public void SetRespawnHeight(int i)

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Renderer;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Storage;
 using Primitives3D;
 using SceneComponents;
 using VoxelPlatformer;

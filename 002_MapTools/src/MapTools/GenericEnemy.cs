@@ -154,7 +154,7 @@ namespace MapTools
                 GunBulletPool.ReturnToPool(m_deathGuns[i]);
         }
 
-        public override void Update(SceneComponents.TimeTracker gameTime)
+        public override void Update(TimeTracker gameTime)
         {
             if (!m_bDead)
             {

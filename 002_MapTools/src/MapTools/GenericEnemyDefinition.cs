@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Renderer;
-using RogueCastle;
 using SceneComponents;
 using Renderer3D;
 using Primitives3D;

@@ -4,11 +4,9 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using RenderLibrary;
 using Microsoft.Xna.Framework.Input;
-using Renderer3D.Shapes;
 using Renderer;
 using Renderer3D;
 using Microsoft.Xna.Framework.Media;
-using GameTimer;
 
 namespace MapTools
 {

@@ -33,7 +33,7 @@ namespace NarrativeManager
         public int TalkIndex;
 
         public ActionableDecision(int uniqueID, ReceievedAction myAction, ActionTypes thistype, 
-            int difficulty, RarityTypes rarity, string name, int drawIndex, int talkIndex)
+            int difficulty, RarityTypes rarity, string name, int drawIndex, int talkIndex = -1)
         {
             this.TalkIndex = talkIndex;
             this.DrawIndex = drawIndex;

@@ -7,6 +7,12 @@ using Microsoft.Xna.Framework;
 namespace NarrativeManager
 {
 	/// <summary>
+	/// The MAX_ members are counts and must stay last in each enum.
+	/// </summary>
+	public enum ActionTypes { WEAPON, LEVEL, ABILITY, POWERUP, OTHER, MAX_ACTION_TYPE };
+	public enum RarityTypes { COMMON, RARE, MAX_RARITY_TYPE }
+
+	/// <summary>
 	/// Pool of weapon choices offered to the player, bucketed by action type and difficulty level.
 	/// </summary>
 	public class DecisionSpace

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Renderer;
 
-using GameTimer;
 using Microsoft.Xna.Framework;
 
 namespace Screens

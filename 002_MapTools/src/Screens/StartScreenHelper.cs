@@ -1,5 +1,4 @@
 using Renderer;
-using GameTimer;
 using Microsoft.Xna.Framework;
 namespace Screens
 {

@@ -8,7 +8,7 @@ namespace VoxelPlatformer {
 		/// </summary>
 		static void Main(string[] args) {
 			// Disposes the game after Run returns, even if it throws.
-			using (Game1 game = new Game1())
+			using (Game1 game = new Game1(args))
 				game.Run();
 		}
 	}
