@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Diagnostics;
 using System.IO;
 using Microsoft.Xna.Framework.Media;
 using NVorbis;
@@ -11,11 +12,13 @@ namespace MusicPlayer
     /// <summary>
     /// Plays a playlist of content songs, or one clip at once (narration), through MediaPlayer.
     /// MonoGame gives no visualization data, so Intensity and VisData are read from the playing
-    /// song's own .ogg at MediaPlayer.PlayPosition.
+    /// song's own .ogg at the play time. MediaPlayer.PlayPosition is how far MonoGame has decoded,
+    /// which moves in one-second buffers up to three ahead of the sound, so the player keeps its
+    /// own clock of the time played.
     /// </summary>
     public static class Mp3MusicPlayer
     {
-        // Sample frames up to the play position that the levels cover: about 23 ms at 44.1 kHz.
+        // Sample frames up to the play time that the levels cover: about 23 ms at 44.1 kHz.
         const int WINDOW = 1024;
         const int NUM_LEVELS = 32;
 
@@ -31,7 +34,7 @@ namespace MusicPlayer
         // The last WINDOW decoded frames, mixed to mono as 0..1 magnitudes; m_iHead is the oldest.
         static float[] m_history = new float[WINDOW];
         static int m_iHead;
-        static TimeSpan m_lastPosition;
+        static Stopwatch m_clock = new Stopwatch();
         static float m_fIntensity;
         static float[] m_levels = new float[NUM_LEVELS];
         static ReadOnlyCollection<float> m_visData = Array.AsReadOnly(m_levels);
@@ -85,6 +88,7 @@ namespace MusicPlayer
                 if (MediaPlayer.State == MediaState.Playing)
                 {
                     MediaPlayer.Pause();
+                    m_clock.Stop();
                     m_bHeld = true;
                 }
                 return;
@@ -93,6 +97,7 @@ namespace MusicPlayer
             {
                 m_bHeld = false;
                 MediaPlayer.Resume();
+                m_clock.Start();
             }
 
             if (m_playlist.Count > 0 && MediaPlayer.State == MediaState.Stopped)
@@ -143,12 +148,6 @@ namespace MusicPlayer
                 m_oggPath = path;
                 break;
             }
-            OpenReader();
-            MediaPlayer.Play(song);
-        }
-
-        static void OpenReader()
-        {
             if (m_reader != null)
                 m_reader.Dispose();
             m_reader = null;
@@ -159,12 +158,13 @@ namespace MusicPlayer
             }
             m_readerFrame = 0;
             Array.Clear(m_history, 0, WINDOW);
-            m_lastPosition = TimeSpan.MinValue;
+            MediaPlayer.Play(song);
+            m_clock.Restart();
         }
 
         /// <summary>
-        /// Decodes up to the play position and takes the levels of the last WINDOW frames. NVorbis
-        /// seeks unreliably, so the decoder only reads forward, starting over if the song has.
+        /// Decodes up to the play time and takes the levels of the last WINDOW frames. NVorbis
+        /// seeks unreliably, so the decoder only reads forward.
         /// </summary>
         static void ReadLevels()
         {
@@ -172,20 +172,9 @@ namespace MusicPlayer
             {
                 m_fIntensity = 0;
                 Array.Clear(m_levels, 0, NUM_LEVELS);
-                m_lastPosition = TimeSpan.MinValue;
                 return;
             }
-            TimeSpan position = MediaPlayer.PlayPosition;
-            if (position == m_lastPosition)
-                return;
-            m_lastPosition = position;
-
-            long target = (long)(position.TotalSeconds * m_reader.SampleRate);
-            if (target < m_readerFrame)
-            {
-                OpenReader();
-                m_lastPosition = position;
-            }
+            long target = (long)(m_clock.Elapsed.TotalSeconds * m_reader.SampleRate);
             int channels = m_reader.Channels;
             while (m_readerFrame < target)
             {

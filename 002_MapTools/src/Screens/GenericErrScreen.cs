@@ -19,7 +19,7 @@ namespace Screens
             m_message = message;
             // Above every other 2D layer (the height display sits at 9000).
             m_bg = TextureContainer.GetSprite("images/menubg", Vector2.Zero, 10000);
-            m_bg.SurfaceScale = new Vector2(520, 280);
+            m_bg.SurfaceScale = new Vector2(560, 280);
         }
 
         public override void Draw(TimeTracker gameTime)
