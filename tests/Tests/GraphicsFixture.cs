@@ -4,11 +4,15 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+// The game keeps its state in static classes (screens, input, renderer), so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
     /// <summary>
-    /// One hidden HiDef GraphicsDevice for all tests (run them under `xvfb-run -a`). MonoGame runs
+    /// The game and its HiDef GraphicsDevice, shared by all tests (run them under `xvfb-run -a`). MonoGame runs
     /// GL calls only on the thread that first used it, so the device lives on its own thread and
     /// every use goes through Run, which executes the work there and waits for it.
     /// </summary>
@@ -16,6 +20,9 @@ namespace Tests
     {
         static readonly BlockingCollection<Action> s_work = new BlockingCollection<Action>();
         static readonly Lazy<GraphicsDevice> s_device = new Lazy<GraphicsDevice>(Start);
+
+        /// <summary>The running game, once a test has used the device.</summary>
+        public static VoxelPlatformer.Game1 Game { get; private set; }
 
         static GraphicsDevice Start()
         {
@@ -26,13 +33,11 @@ namespace Tests
             {
                 try
                 {
-                    Game game = new Game();
-                    GraphicsDeviceManager manager = new GraphicsDeviceManager(game);
-                    manager.GraphicsProfile = GraphicsProfile.HiDef;
-                    manager.PreferredBackBufferWidth = 320;
-                    manager.PreferredBackBufferHeight = 240;
-                    ((IGraphicsDeviceManager)manager).CreateDevice();
-                    device = manager.GraphicsDevice;
+                    // The program's own game: its first frame loads the content and pushes the
+                    // first screen, as Program.Main does.
+                    Game = new VoxelPlatformer.Game1(new string[0]);
+                    Game.RunOneFrame();
+                    device = Game.GraphicsDevice;
                 }
                 catch (Exception e)
                 {
