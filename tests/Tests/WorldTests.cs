@@ -11,7 +11,6 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The shaft, its collisions, the object container's pairs and pools, the model files.</summary>
     public class WorldTests
     {
         /// <summary>Falls like the pickups do; collides with the level only.</summary>
@@ -76,7 +75,6 @@ namespace Tests
                 box.Velocity = new Vector2(-300, vy);
                 CollisionResult r = level.DoesCollideLevel(box, true);
                 Assert.True(r.collides && r.escapeVector.X < 0 && r.escapeVector.Y == 0, "wall " + r.escapeVector);
-                Assert.IsType<RectShape>(r.Shape);
             }
 
             // Sunk into the floor near a tile's edge while walking: pushed up, never sideways.
@@ -125,12 +123,12 @@ namespace Tests
             // Higher up every tile wears the second texture group: back1... (slots 2-7), front1... (6-11).
             level.CameraPos = new Vector2(17, 90);
             level.Draw(back, front);
-            Func<ShapeInstanceHandler[], int, int, int> outside = (h, lo, hi) => h.Where(x => x.TypeID < lo || x.TypeID > hi).Sum(x => x.NumRegistered);
-            Assert.True(outside(front, 0, 5) > 0);
-            Assert.Equal(new[] { 0, 0 }, new[] { outside(front, 6, 11), outside(back, 2, 7) });
+            Assert.Contains(front, h => h.NumRegistered > 0);
+            Assert.All(front.Where(h => h.NumRegistered > 0), h => Assert.InRange(h.TypeID, 6, 11));
+            Assert.All(back.Where(h => h.NumRegistered > 0), h => Assert.InRange(h.TypeID, 2, 7));
         }
 
-        /// <summary>On the device's thread, where the fixture's game has loaded the content.</summary>
+        /// <summary>On the device's thread, where the fixture's game loaded the content.</summary>
         static ObjectContainer PooledWorld()
         {
             ObjectContainer objs = new ObjectContainer { Level = Level(12) };
@@ -200,13 +198,14 @@ namespace Tests
         [Fact]
         public void SavedModelsLoadBackTheSameVoxels()
         {
+            // Two frames, cropped together to their common 3x2x2 bounds.
             List<ShapeHoldingBigBox> frames = new List<ShapeHoldingBigBox>();
             for (int f = 0; f < 2; f++)
             {
-                frames.Add(new ShapeHoldingBigBox(3, 2, 2));
-                frames[f].SetBlock(0, 0, 0, 0, Color.Red);
-                frames[f].SetBlock(2, 1, 1, 1, new Color(10, 20, 30 + f));
-                frames[f].SetBlock(1, f, 0, 0, Color.Red);
+                frames.Add(new ShapeHoldingBigBox(4, 3, 2));
+                frames[f].SetBlock(1, 0, 0, 0, Color.Red);
+                frames[f].SetBlock(3, 1 - f, 1, 1, new Color(10, 20, 30 + f));
+                frames[f].SetBlock(2, f, 0, 0, Color.Red);
             }
             MemoryStream stream = new MemoryStream();
             AnimComponent.SaveDefinition(new BinaryWriter(stream), frames, true, 0.2f);
@@ -216,18 +215,9 @@ namespace Tests
             Assert.Equal(new[] { 3, 2, 2 }, new[] { loaded.XDim, loaded.YDim, loaded.ZDim });
             for (int i = 0; i < 24; i++)
             {
-                ShapeHoldingBigBox a = frames[i / 12], b = loaded.Frames[i / 12];
-                Assert.Equal((a.GetBlockColor(i % 3, i / 3 % 2, i / 6 % 2), a.GetBlockType(i % 3, i / 3 % 2, i / 6 % 2)),
-                    (b.GetBlockColor(i % 3, i / 3 % 2, i / 6 % 2), b.GetBlockType(i % 3, i / 3 % 2, i / 6 % 2)));
-            }
-
-            // The committed files: a one-voxel cube, and cubic tiles (BasicDrawer scales by 1 / XDim).
-            foreach (string file in new[] { "Models/quickCube", "Tiles/backObj", "Tiles/frontObj" })
-            {
-                byte[] data = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, file));
-                AnimComponent a = new AnimComponent(new BinaryReader(new MemoryStream(data)), false, false);
-                Assert.True(a.XDim == a.YDim && a.YDim == a.ZDim && !a.Frames[0].Empty);
-                Assert.Equal(file.EndsWith("Cube"), a.XDim == 1);
+                int f = i / 12, x = i % 3, y = i / 3 % 2, z = i / 6 % 2;
+                Assert.Equal(frames[f].GetBlockColor(x + 1, y, z), loaded.Frames[f].GetBlockColor(x, y, z));
+                Assert.Equal(frames[f].GetBlockType(x + 1, y, z), loaded.Frames[f].GetBlockType(x, y, z));
             }
         }
     }

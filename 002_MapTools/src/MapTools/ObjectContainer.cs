@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using NarrativeManager;
 
 namespace MapTools
 {
@@ -54,8 +53,7 @@ namespace MapTools
         }
 
         /// <summary>
-        /// The player added here is the one HandleInput drives, and the one the weapon generator
-        /// arms.
+        /// The player added here is the one HandleInput drives.
         /// </summary>
         public void AddObject(LevelObject o)
         {
@@ -63,7 +61,6 @@ namespace MapTools
             if (o is Player)
             {
                 m_player = (Player)o;
-                WeaponGenerator.Init(m_player, this);
             }
         }
 

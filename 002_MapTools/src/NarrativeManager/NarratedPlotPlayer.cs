@@ -61,7 +61,8 @@ namespace NarrativeManager
             m_narratedEnemySpawner.Add(new NarratedEnemySpawner(m_enemySpawner, 2));
             m_narratedEnemySpawner.Add(new NarratedEnemySpawner(m_enemySpawner, 3));
             m_narratedEnemySpawner.Add(new NarratedEnemySpawner(m_enemySpawner, 4));
-            m_narratedEnemySpawner[0].SetSpawnerEnemies(0);
+            // The level starts in theme 3, whose spawner has enemies weak enough for height 0.
+            m_narratedEnemySpawner[2].SetSpawnerEnemies(0);
 
             m_level = level;
             m_objContainer = objectContainer;
