@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using MathTools;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using MusicPlayer;
 using Renderer;
@@ -14,12 +16,30 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Aiming and music, on the game's Content (run with ALSOFT_DRIVERS=null). ControlManager reads
-    /// the devices itself, which report nothing without a running window, so its rules are not
-    /// tested here.
+    /// Aiming, the keyboard as controller 0, and music on the game's Content (run with
+    /// ALSOFT_DRIVERS=null).
     /// </summary>
     public class InputSoundTests
     {
+        [Fact]
+        public void KeyboardIsControllerZeroAndPressedIsOnlyTheFirstFrame()
+        {
+            MethodInfo setKeys = typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static);
+            Func<Keys[], bool[]> frame = keys =>
+            {
+                setKeys.Invoke(null, new object[] { keys.ToList() });
+                ControlManager.UpdateInput(null);
+                return new[] { ControlManager.PressedActivate(0), ControlManager.HoldingButton(0, Buttons.A), ControlManager.DetectInput() == 0 };
+            };
+            frame(new Keys[0]);
+            Assert.Equal(new[] { true, true, true }, frame(new[] { Keys.Z }));
+            Assert.Equal(new[] { false, true, false }, frame(new[] { Keys.Z }));
+            Assert.Equal(new[] { false, false, false }, frame(new Keys[0]));
+            frame(new[] { Keys.Right });
+            Assert.Equal(1f, ControlManager.HoldingRight(0));
+            Assert.True(ControlManager.ControlConn(0));
+        }
+
         static ContentManager NewContent()
         {
             return new ContentManager(new GameServiceContainer(), "Content");
