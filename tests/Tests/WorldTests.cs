@@ -176,7 +176,7 @@ namespace Tests
             GenericEnemyDefinition shooter = EnemyDefinitionCreator.GenerateEnemyDefenition(ENEMY_TYPES.CENTISHOT);
             GenericEnemy enemy = EnemyPool.SpawnEnemy(shooter);
             GenericBullet bullet = new GenericBullet(objs);
-            bullet.Init(objs, new BulletDefinition(3), new Vector2(900, 1100), new Vector2(100, 0));
+            bullet.Init(objs, new BulletDefinition(3), new Vector2(900, 1250), new Vector2(100, 0));
             QuickParticle particle = ParticlePool.SpawnParticle(Color.Red, Vector2.Zero, 1);
             objs.AddObject(enemy);
             objs.AddObject(bullet);
@@ -190,7 +190,7 @@ namespace Tests
             Assert.Same(particle, ParticlePool.SpawnParticle(Color.Red, Vector2.Zero, 1));
             Assert.Same(enemy, EnemyPool.SpawnEnemy(shooter));
             // The next shot reuses the returned bullet.
-            Shoot(objs, 3, new Vector2(1234, 1100));
+            Shoot(objs, 3, new Vector2(1234, 1250));
             Assert.Equal(1234, bullet.Position.X, 0);
             Assert.False(bullet.Destroy);
         });

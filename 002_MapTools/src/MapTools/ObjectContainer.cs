@@ -156,7 +156,8 @@ namespace MapTools
         }
 
         /// <summary>
-        /// Removes every enemy at the next Update, without a death burst.
+        /// Kills every enemy with a lethal hit, so IsDead reports it (the tutorial then sends its
+        /// first enemy again); they are removed at the next Update.
         /// </summary>
         public void KillAllEnemies()
         {
@@ -164,8 +165,7 @@ namespace MapTools
             {
                 if (m_objects[i] is GenericEnemy)
                 {
-                    m_objects[i].Active = false;
-                    m_objects[i].Destroy = true;
+                    ((GenericEnemy)m_objects[i]).DamageEnemy(float.MaxValue, Vector2.UnitY);
                 }
             }
         }
