@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Primitives3D;
 using Renderer3D;
@@ -18,25 +16,12 @@ namespace Tests
         const int SIZE = 64;
         static readonly Color CLEAR = Color.CornflowerBlue;
 
-        /// <summary>The ContentManager only asks its services for the device.</summary>
-        class DeviceService : IGraphicsDeviceService
-        {
-            public GraphicsDevice GraphicsDevice { get; set; }
-            public event EventHandler<EventArgs> DeviceCreated { add { } remove { } }
-            public event EventHandler<EventArgs> DeviceDisposing { add { } remove { } }
-            public event EventHandler<EventArgs> DeviceReset { add { } remove { } }
-            public event EventHandler<EventArgs> DeviceResetting { add { } remove { } }
-        }
-
         /// <summary>Loads the effect from the output's Content folder, draws, reads the pixels back.</summary>
         static Color[] Render(Action<GraphicsDevice> draw)
         {
             return GraphicsFixture.Run(device =>
             {
-                GameServiceContainer services = new GameServiceContainer();
-                services.AddService(typeof(IGraphicsDeviceService), new DeviceService { GraphicsDevice = device });
-                ContentManager content = new ContentManager(services, Path.Combine(AppContext.BaseDirectory, "Content"));
-                GeometricPrimitive.InitEffect(content.Load<Effect>("InstancedModel"));
+                GeometricPrimitive.InitEffect(GraphicsFixture.Game.Content.Load<Effect>("InstancedModel"));
 
                 using (RenderTarget2D target = new RenderTarget2D(device, SIZE, SIZE, false, SurfaceFormat.Color, DepthFormat.Depth24))
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -21,24 +20,6 @@ namespace Tests
     /// </summary>
     public class RendererTests
     {
-        /// <summary>The ContentManager only asks its services for the device.</summary>
-        class DeviceService : IGraphicsDeviceService
-        {
-            public GraphicsDevice GraphicsDevice { get; set; }
-            public event EventHandler<EventArgs> DeviceCreated { add { } remove { } }
-            public event EventHandler<EventArgs> DeviceDisposing { add { } remove { } }
-            public event EventHandler<EventArgs> DeviceReset { add { } remove { } }
-            public event EventHandler<EventArgs> DeviceResetting { add { } remove { } }
-        }
-
-        /// <summary>The game's content, copied beside the tests.</summary>
-        static ContentManager NewContent(GraphicsDevice device)
-        {
-            GameServiceContainer services = new GameServiceContainer();
-            services.AddService(typeof(IGraphicsDeviceService), new DeviceService { GraphicsDevice = device });
-            return new ContentManager(services, Path.Combine(AppContext.BaseDirectory, "Content"));
-        }
-
         /// <summary>Logs each call the screen stack makes on it.</summary>
         class LoggingScreen : Screen
         {
@@ -80,7 +61,7 @@ namespace Tests
         {
             Color[] pixels = GraphicsFixture.Run(device =>
             {
-                SceneRenderer.Initialize(device, NewContent(device));
+                SceneRenderer.Initialize(device, GraphicsFixture.Game.Content);
                 Vector2 dim = SceneRenderer.GetScreenDim();
                 Texture2D red = new Texture2D(device, 1, 1), blue = new Texture2D(device, 1, 1);
                 red.SetData(new[] { Color.Red });
@@ -145,7 +126,7 @@ namespace Tests
             List<string> log = new List<string>();
             GraphicsFixture.Run(device =>
             {
-                ContentManager content = NewContent(device);
+                ContentManager content = GraphicsFixture.Game.Content;
                 TextureContainer.Initialize(device, content);
                 SceneRenderer.Initialize(device, content);
                 TimeTracker time = new TimeTracker();
