@@ -1,7 +1,7 @@
 // Writes the game's voxel model files with the game's own AnimComponent.SaveDefinition:
 // Models/playerchar1, Models/quickCube, Tiles/backObj and Tiles/frontObj under the given folder.
 // Rebuild them (from the repository root):
-//   BUILD_DIR=/tmp/modelwriter dotnet run --project tools/ModelWriter -- 002_MapTools
+//   dotnet run --project tools/ModelWriter -- 002_MapTools
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
