@@ -3,7 +3,8 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 
 /// <summary>
-/// Loads each sound effect once and plays, once a frame, the sounds queued since the last update.
+/// Loads sound effects by content name (the ContentManager keeps each one loaded once) and
+/// plays, once a frame, the sounds queued since the last update.
 /// </summary>
 public static class SoundManager
 {
@@ -16,7 +17,6 @@ public static class SoundManager
     }
 
     static ContentManager m_content;
-    static Dictionary<string, SoundEffect> m_effects = new Dictionary<string, SoundEffect>();
     static List<QueuedSound> m_queue = new List<QueuedSound>();
 
     public static void Initialize(ContentManager content)
@@ -26,13 +26,7 @@ public static class SoundManager
 
     public static SoundEffect GetSoundEffect(string name)
     {
-        SoundEffect effect;
-        if (!m_effects.TryGetValue(name, out effect))
-        {
-            effect = m_content.Load<SoundEffect>(name);
-            m_effects[name] = effect;
-        }
-        return effect;
+        return m_content.Load<SoundEffect>(name);
     }
 
     public static void AddSoundToPlay(SoundEffect effect, float volume = 1, float pitch = 0, float pan = 0)

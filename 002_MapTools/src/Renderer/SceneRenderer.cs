@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Text;
 using Microsoft.Xna.Framework;
@@ -30,7 +29,6 @@ namespace Renderer
         private static GraphicsDevice m_device;
         private static ContentManager m_content;
         private static SpriteBatch m_spriteBatch;
-        private static SpriteFont[] m_fonts;
         private static List<QueuedDraw> m_queue;
 
         private static Vector2 m_cameraPos;
@@ -42,7 +40,6 @@ namespace Renderer
             m_device = device;
             m_content = content;
             m_spriteBatch = new SpriteBatch(device);
-            m_fonts = new SpriteFont[Enum.GetValues(typeof(fonts)).Length];
             m_queue = new List<QueuedDraw>();
             m_effectMode = 0;
             MoveCamera(Vector2.Zero, 0, 1);
@@ -84,15 +81,11 @@ namespace Renderer
         }
 
         /// <summary>
-        /// Each font is loaded from Content/fonts/&lt;name&gt; on first use.
+        /// Each font is loaded from Content/fonts/&lt;name&gt; on first use; the ContentManager keeps it.
         /// </summary>
         private static SpriteFont GetFont(fonts font)
         {
-            if (m_fonts[(int)font] == null)
-            {
-                m_fonts[(int)font] = m_content.Load<SpriteFont>("fonts/" + font.ToString());
-            }
-            return m_fonts[(int)font];
+            return m_content.Load<SpriteFont>("fonts/" + font.ToString());
         }
 
         private static void Queue(QueuedDraw draw)

@@ -6,7 +6,7 @@ namespace Renderer
 {
     /// <summary>
     /// The stack of screens. A screen may pop itself and push another from inside its own
-    /// HandleInput or Update: each call runs on the screens that were on top when it began, and
+    /// HandleInput or Update: each call runs on the screen that was on top when it began, and
     /// the next call goes to the new top.
     /// </summary>
     public static class ScreenStorage
@@ -38,39 +38,44 @@ namespace Renderer
         }
 
         /// <summary>
-        /// The top screen and, while a screen lets the one under it join in, the screens under
-        /// it; bottom first.
+        /// The top screen, or null when there is none.
         /// </summary>
-        private static List<Screen> TopScreens(Func<Screen, bool> letsBelowJoin)
+        private static Screen Top()
         {
-            int first = m_screens.Count - 1;
-            while (first > 0 && letsBelowJoin(m_screens[first]))
-            {
-                first--;
-            }
-            first = Math.Max(first, 0);
-            return m_screens.GetRange(first, m_screens.Count - first);
+            return m_screens.Count > 0 ? m_screens[m_screens.Count - 1] : null;
         }
 
         public static void Update(TimeTracker gameTime)
         {
-            foreach (Screen screen in TopScreens(s => s.UpdateBelow))
+            Screen top = Top();
+            if (top != null)
             {
-                screen.Update(gameTime);
+                top.Update(gameTime);
             }
         }
 
         public static void HandleInput(TimeTracker gameTime)
         {
-            foreach (Screen screen in TopScreens(s => s.InputBelow))
+            Screen top = Top();
+            if (top != null)
             {
-                screen.HandleInput(gameTime);
+                top.HandleInput(gameTime);
             }
         }
 
+        /// <summary>
+        /// Draws the top screen and, while a screen lets the one under it show, the screens under
+        /// it; bottom first.
+        /// </summary>
         public static void Draw(TimeTracker gameTime)
         {
-            foreach (Screen screen in TopScreens(s => s.DrawBelow))
+            int first = m_screens.Count - 1;
+            while (first > 0 && m_screens[first].DrawBelow)
+            {
+                first--;
+            }
+            first = Math.Max(first, 0);
+            foreach (Screen screen in m_screens.GetRange(first, m_screens.Count - first))
             {
                 screen.Draw(gameTime);
             }
