@@ -18,7 +18,7 @@ uniform vec4 posFixup;
 
 attribute vec4 vs_v0;   // POSITION0
 attribute vec4 vs_v1;   // NORMAL0
-attribute vec4 vs_v2;   // COLOR0, a Byte4 color that MonoGame hands over normalised to 0..1
+attribute vec4 vs_v2;   // COLOR0, a Color normalised to 0..1
 #ifdef INSTANCED
 attribute vec4 vs_v3;   // BLENDWEIGHT0..3: the rows of the instance matrix
 attribute vec4 vs_v4;

@@ -48,7 +48,11 @@ namespace Tests
         public void ColoredDrawShowsTheCubeTintedAndShadedPerFace()
         {
             Color[] pixels = Render(device =>
-                new CubePrimitive(device).Draw(Matrix.Identity, VIEW, PROJECTION, new Color(255, 0, 0), 1, CAMERA));
+            {
+                // Disposing one primitive leaves the effect that all of them share.
+                new SpherePrimitive(device).Dispose();
+                new CubePrimitive(device).Draw(Matrix.Identity, VIEW, PROJECTION, new Color(255, 0, 0), 1, CAMERA);
+            });
 
             Color centre = pixels[SIZE / 2 * SIZE + SIZE / 2];
             Assert.True(centre.R > 150 && centre.G < 30 && centre.B < 30, centre.ToString());

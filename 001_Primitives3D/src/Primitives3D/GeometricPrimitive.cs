@@ -250,8 +250,8 @@ namespace Primitives3D
                 if (indexBuffer != null)
                     indexBuffer.Dispose();
 
-                if (m_myEffect != null)
-                    m_myEffect.Dispose();
+                if (instanceVertexBuffer != null)
+                    instanceVertexBuffer.Dispose();
             }
         }
 

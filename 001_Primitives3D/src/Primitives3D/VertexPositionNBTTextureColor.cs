@@ -19,7 +19,7 @@ namespace Primitives3D
         public static readonly VertexDeclaration VertexDeclaration = new VertexDeclaration(
                                         new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
                                         new VertexElement(12, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
-                                        new VertexElement(24, VertexElementFormat.Byte4, VertexElementUsage.Color, 0)
+                                        new VertexElement(24, VertexElementFormat.Color, VertexElementUsage.Color, 0)
                                     );
 
         public VertexPositionNBTTextureColor(Vector3 position,Vector3 normal, Color c)
