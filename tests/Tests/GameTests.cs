@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Reflection;
 using MapTools;
@@ -80,6 +82,16 @@ namespace Tests
 
                 ScoreScreen second = new ScoreScreen(field, Options.STANDARD, 800, 4);
                 Assert.DoesNotContain("Unlocked Auto-Scroll!", Field<List<string>>(second, "m_scoreText"));
+
+                // A truncated file loads as the defaults.
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                using (BinaryWriter writer = new BinaryWriter(store.OpenFile("SettingsFile", FileMode.Create)))
+                {
+                    writer.Write(3);
+                    writer.Write(800);
+                }
+                SaveManager.InitLoad();
+                Assert.Equal(0, SaveManager.MaxNormalHeight);
             });
         }
 
@@ -145,6 +157,14 @@ namespace Tests
 
                 Assert.Equal(new[] { Field<int>(plot, "m_iCheckpointHeight") }, SaveManager.SavedHeights());
                 Assert.True(SaveManager.SavedHeights()[0] > 0);
+
+                // Resumed from that checkpoint, the next one saves to the next slot.
+                field = new PlayField(Options.STANDARD);
+                field.SetHeight(0);
+                plot = Field<NarratedPlotPlayer>(field, "m_plotPlayer");
+                plot.SpawnCheckpoint();
+                Field<List<GemPickup>>(plot, "m_boxes")[0].Collide(new CollisionResult(), Field<Player>(field, "m_player"));
+                Assert.Equal(2, SaveManager.SavedHeights().Count);
             });
         }
 

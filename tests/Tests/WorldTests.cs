@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using MapTools;
 using Renderer3D;
@@ -193,6 +194,15 @@ namespace Tests
             Shoot(objs, 3, new Vector2(1234, 1250));
             Assert.Equal(1234, bullet.Position.X, 0);
             Assert.False(bullet.Destroy);
+
+            // Enraging gives the held guns back before taking the rage definition's.
+            GenericEnemyDefinition flybot = EnemyDefinitionCreator.GenerateEnemyDefenition(ENEMY_TYPES.FLYBOT);
+            flybot.RageDefinition = flybot;
+            GenericEnemy raging = EnemyPool.SpawnEnemy(flybot);
+            FieldInfo held = typeof(GenericEnemy).GetField("m_normalGuns", BindingFlags.NonPublic | BindingFlags.Instance);
+            GenericBulletGun gun = ((List<GenericBulletGun>)held.GetValue(raging))[0];
+            raging.Enrage();
+            Assert.Same(gun, ((List<GenericBulletGun>)held.GetValue(raging))[0]);
         });
 
         [Fact]

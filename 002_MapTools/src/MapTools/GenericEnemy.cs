@@ -303,14 +303,15 @@ namespace MapTools
 
         /// <summary>
         /// Swaps to the rage definition while keeping current health, since Init would reset it;
-        /// without one only the flag changes. Init reclaims guns from the pool, so the old guns are
-        /// not returned here.
+        /// without one only the flag changes. The old guns go back to the pool before Init takes
+        /// the rage definition's guns.
         /// </summary>
         public void Enrage()
         {
             if (m_rageDefinition != null)
             {
                 float health = m_fHealth;
+                ReturnGuns();
                 Init(m_rageDefinition, m_objContainer);
                 m_fHealth = health;
             }
@@ -390,7 +391,7 @@ namespace MapTools
                 AnimComponent anim = CharacterModelsContainer.GetAnimComponent(m_iModel);
 
                 //Make a bunch of tiny pieces that fly away
-                int numFractions = 2;
+                int numFractions = 1;
 
                 if (m_objContainer.EfficientDestroy2)
                     numFractions = 3;

@@ -125,6 +125,7 @@ namespace MapTools
 				m_objContainer.AddObject(o);
 				SoundManager.AddSoundToPlay(m_pickup, 1, 0, 0);
 				Destroy = true;
+				m_cube.Dispose();
 			}
 		}
 

@@ -133,6 +133,8 @@ namespace NarrativeManager
 
             m_player.Position = m_level.CameraPos * 100 + new Vector2(0, 50);
             m_tutorial = null;
+            // Slots 0 to i are passed, so the next checkpoint saves to slot i + 1.
+            m_iCheckpointNum = i + 1;
 
             for (int k = 0; k < m_narratedEnemySpawner.Count; k++)
             {

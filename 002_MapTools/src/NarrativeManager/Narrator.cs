@@ -105,9 +105,8 @@ namespace NarrativeManager
       else
       {
         MusicPlayer.Mp3MusicPlayer.Stop();
+        m_bWaitingPlay = false;
       }
-      // Always cleared here, whatever the branch above set.
-      m_bWaitingPlay = false;
     }
 
     public void AddToPlayQueue(int i){

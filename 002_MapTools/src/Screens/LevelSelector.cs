@@ -128,7 +128,7 @@ namespace Screens
         {
             //update the mode selection screen, if already here
             if (m_modeSel != null)
-                m_modeSel.Draw(gameTime);
+                m_modeSel.Update(gameTime);
         }
 
         public void HandleInput(TimeTracker gameTime)

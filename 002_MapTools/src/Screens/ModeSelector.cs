@@ -70,11 +70,11 @@ namespace Screens
                 m_bEnabled.Add(true);
             }
             m_descriptions.Add("Zombie invasion! One\nlife no guns! Use\ngates to clear enemies\nand rush to the next\ngate before you get\noverwhelmed!");
-            // Zombie checks the last saved Auto-Scroll height against 700, not against
-            // HEIGHT_ZOMBIE.
+            // Zombie unlocks at HEIGHT_ZOMBIE in Auto-Scroll, or if the last saved Auto-Scroll
+            // height is at least that.
             if (VoxelPlatformer.SaveManager.MaxAutoScroll < HEIGHT_ZOMBIE && (VoxelPlatformer.SaveManager.SavedHeightsAutoScroll() == null
                                                                                 || VoxelPlatformer.SaveManager.SavedHeightsAutoScroll().Count == 0
-                                                                                || VoxelPlatformer.SaveManager.SavedHeightsAutoScroll().Last() / 100f < 700))
+                                                                                || VoxelPlatformer.SaveManager.SavedHeightsAutoScroll().Last() / 100f < HEIGHT_ZOMBIE))
             {
                 m_descriptions[2] += " \n\n" + "Reach " + HEIGHT_ZOMBIE + " feet in\nAuto-Scroll to unlock.";
                 m_bEnabled.Add(false);

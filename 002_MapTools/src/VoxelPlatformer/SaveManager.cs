@@ -32,8 +32,19 @@ namespace VoxelPlatformer
             {
                 // Closing the reader also closes the file stream.
                 BinaryReader reader = new BinaryReader(m_file.OpenFile(SettingsFile, FileMode.Open, FileAccess.Read));
-                LoadSettings(reader);
-                reader.Close();
+                try
+                {
+                    LoadSettings(reader);
+                }
+                catch (EndOfStreamException)
+                {
+                    // A truncated file gives the defaults, not half of its lists.
+                    SetDefaultProperties();
+                }
+                finally
+                {
+                    reader.Close();
+                }
             }
         }
 
@@ -184,7 +195,7 @@ namespace VoxelPlatformer
             }
 
             writer.Close();
-
+            file.Dispose();
         }
     }
 }
