@@ -51,7 +51,7 @@ namespace Tests
 
         static List<VertexPositionNBTTextureColor> Vertices(GeometricPrimitive p)
         {
-            return (List<VertexPositionNBTTextureColor>)typeof(GeometricPrimitive).GetField("vertices2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p);
+            return (List<VertexPositionNBTTextureColor>)typeof(GeometricPrimitive).GetField("colorVertices", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Primitives3D
         #region Fields
 
         List<VertexPositionNormalBinormalTangentTexture> vertices = new List<VertexPositionNormalBinormalTangentTexture>();
-        List<VertexPositionNBTTextureColor> vertices2 = new List<VertexPositionNBTTextureColor>();
+        List<VertexPositionNBTTextureColor> colorVertices = new List<VertexPositionNBTTextureColor>();
         List<int> indices = new List<int>();
 
 
@@ -95,7 +95,7 @@ namespace Primitives3D
                 if(m_SpecularIntensity != value)
                 {
                     m_SpecularIntensity = value;
-                    m_myEffect.Parameters["SpecularIntensity"].SetValue((float)m_SpecularIntensity/10.0f);
+                    m_myEffect.Parameters["SpecularIntensity"].SetValue(m_SpecularIntensity/10.0f);
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace Primitives3D
                 if(m_DiffusePower != value)
                 {
                     m_DiffusePower = value;
-                    m_myEffect.Parameters["DiffuseLight"].SetValue((float)m_DiffusePower/10.0f);
+                    m_myEffect.Parameters["DiffuseLight"].SetValue(m_DiffusePower/10.0f);
                 }
             }
         }
@@ -149,7 +149,7 @@ namespace Primitives3D
 
         protected void AddVertex(Vector3 position, Vector3 normal, Color c)
         {
-            vertices2.Add(new VertexPositionNBTTextureColor(position, normal, c));
+            colorVertices.Add(new VertexPositionNBTTextureColor(position, normal, c));
         }
 
         protected void AddIndex(int index)
@@ -165,7 +165,7 @@ namespace Primitives3D
             // This is the index the next added vertex will get, taken from whichever list holds
             // data. Subclasses read it before adding a face's vertices so the indices point at
             // them.
-            get { if (vertices.Count > vertices2.Count) return vertices.Count; else return vertices2.Count; }
+            get { if (vertices.Count > colorVertices.Count) return vertices.Count; else return colorVertices.Count; }
         }
 
         public static void InitEffect(Effect e)
@@ -202,8 +202,8 @@ namespace Primitives3D
             }
             else
             {
-                vertexBuffer = new VertexBuffer(graphicsDevice, typeof(VertexPositionNBTTextureColor), vertices2.Count, BufferUsage.None);
-                vertexBuffer.SetData(vertices2.ToArray());
+                vertexBuffer = new VertexBuffer(graphicsDevice, typeof(VertexPositionNBTTextureColor), colorVertices.Count, BufferUsage.None);
+                vertexBuffer.SetData(colorVertices.ToArray());
                 vertexBufferBinding = new VertexBufferBinding(vertexBuffer, 0, 0);
 
             }
@@ -284,7 +284,7 @@ namespace Primitives3D
                 }
                 else
                 {
-                    device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, vertices2.Count, 0, primitiveCount);
+                    device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, colorVertices.Count, 0, primitiveCount);
                 }
             }
         }
@@ -364,7 +364,7 @@ namespace Primitives3D
                 }
                 else
                 {
-                    device.DrawInstancedPrimitives(PrimitiveType.TriangleList, 0, 0, vertices2.Count,
+                    device.DrawInstancedPrimitives(PrimitiveType.TriangleList, 0, 0, colorVertices.Count,
                                                      0, primitiveCount, numInstances);
                 }
             }
@@ -382,10 +382,10 @@ namespace Primitives3D
             // The fourth column of world carries color and material to the shader instead of a
             // projective term. For Color(255, 128, 0) and material 2 this gives M14 = 1, M24 ≈
             // 0.502, M34 = 0 and M44 = 1.99.
-            world.M14 = (float)color.R / 255.0f;
-            world.M24 = (float)color.G / 255.0f;
-            world.M34 = (float)color.B / 255.0f;
-            world.M44 = (float)material -.01f;
+            world.M14 = color.R / 255.0f;
+            world.M24 = color.G / 255.0f;
+            world.M34 = color.B / 255.0f;
+            world.M44 = material -.01f;
 
 
             m_myEffect.Parameters["World"].SetValue(world);
@@ -425,7 +425,7 @@ namespace Primitives3D
             world.M14 = 1.0f;
             world.M24 = 1.0f;
             world.M34 = 1.0f;
-            world.M44 = (float)material - .01f;
+            world.M44 = material - .01f;
 
 
             m_myEffect.Parameters["World"].SetValue(world);

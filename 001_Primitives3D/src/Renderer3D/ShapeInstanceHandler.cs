@@ -9,7 +9,7 @@ namespace Renderer3D
     /// </summary>
     public class ShapeInstanceHandler
     {
-        private Color c;
+        private Color m_color;
 
         /// <summary>
         /// Fixed capacity: 8000 matrices of 64 bytes each, or 512,000 bytes per handler.
@@ -26,7 +26,7 @@ namespace Renderer3D
             m_typeId = typeId;
             m_drawShape = drawShape;
 
-            c = new Color(RandomGen.GetRandInt(0, 256), RandomGen.GetRandInt(0, 256), RandomGen.GetRandInt(0, 256));
+            m_color = new Color(RandomGen.GetRandInt(0, 256), RandomGen.GetRandInt(0, 256), RandomGen.GetRandInt(0, 256));
 
             m_savedTransforms = new Matrix[MAX_TRANS];
             
