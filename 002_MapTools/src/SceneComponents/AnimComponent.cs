@@ -125,13 +125,13 @@ namespace SceneComponents
         m_frames.Add(new ShapeHoldingBigBox(xdim, ydim, zdim));
         int numRemaining = ydim*zdim;
         int iter = 0;
-        // Here framex is the sheet row and framexx the column; the index skips earlier cell rows,
-        // earlier cells in this row, then whole texture rows for the pixel row.
-        int framex = f / framesX;
-        int framexx = f % framesX;
+        // The index skips earlier cell rows, earlier cells in this row, then whole texture rows
+        // for the pixel row.
+        int frameRow = f / framesX;
+        int frameCol = f % framesX;
         while (numRemaining > 0)
         {
-          Color col = d[framexx*width + (iter%width) + framex * framesX * width*height + framesX*width*(iter / width)];
+          Color col = d[frameCol*width + (iter%width) + frameRow * framesX * width*height + framesX*width*(iter / width)];
           if (col.A > 0)
           {
             // Flips both axes, because image row 0 is the top and must become the highest Y.
@@ -250,9 +250,9 @@ namespace SceneComponents
         boxes.Add(frames[i].ExtractShape(rect));
       }
 
-      writer.Write((int)boxes[0].XDim);
-      writer.Write((int)boxes[0].YDim);
-      writer.Write((int)boxes[0].ZDim);
+      writer.Write(boxes[0].XDim);
+      writer.Write(boxes[0].YDim);
+      writer.Write(boxes[0].ZDim);
 
       //Now we can save them (MEATY BIT!)
       for (int i = 0; i < frames.Count; i++)

@@ -338,8 +338,7 @@ namespace SceneComponents
             r.Position = r.Position - m_curPos;
             r.Position = Vector3.Transform(r.Position, rotMat);
             r.Direction = Vector3.Transform(r.Direction, rotMat);
-            float? val = box.Intersects(r);
-            return val;
+            return box.Intersects(r);
         }
 
         public void UpdateState(int sceneTimer, bool isGridUpdate, Renderer3D.GridRenderHandler grid)
@@ -347,11 +346,11 @@ namespace SceneComponents
             if (sceneTimer >= m_startTime && sceneTimer <= m_endTime)
             {
                 // Animation time counts from whichever is later, the start time or the first key.
-                int firstKey = sceneTimer - Math.Max(m_startTime, m_times[0]);
+                int animTime = sceneTimer - Math.Max(m_startTime, m_times[0]);
                 Vector3 dim = PropDim;
                 // At FrameWaitTime 0.1 s and speed 2, 1000 ms gives frame 20 modulo the frame
                 // count.
-                AnimFrame = (int)(firstKey / 1000.0f / (m_animManagement.FrameWaitTime / m_speedScaler)) % m_animManagement.Frames.Count;
+                AnimFrame = (int)(animTime / 1000.0f / (m_animManagement.FrameWaitTime / m_speedScaler)) % m_animManagement.Frames.Count;
                 if (m_reversed)
                 {
                     AnimFrame = m_animManagement.Frames.Count - 1 - AnimFrame;
@@ -385,9 +384,7 @@ namespace SceneComponents
 
                     // Centres the model before scaling and rotating so it turns about its middle.
                     Matrix translateToCenterOrigin = Matrix.CreateTranslation(-dim.X / 2, -dim.Y / 2, -dim.Z / 2);
-                    Matrix gridModifier = translateToCenterOrigin * Matrix.CreateScale(scale) * Matrix.CreateFromYawPitchRoll(rot.X, rot.Y, rot.Z) * Matrix.CreateTranslation(pos);
-
-                    WorldMatrix = gridModifier;
+                    WorldMatrix = translateToCenterOrigin * Matrix.CreateScale(scale) * Matrix.CreateFromYawPitchRoll(rot.X, rot.Y, rot.Z) * Matrix.CreateTranslation(pos);
                     m_curRot = rot;
                     m_curPos = pos;
                     m_curScale = scale;
