@@ -33,8 +33,8 @@ public class CollisionShape
         // Overlap test on the absolute centre distance against half the summed sizes. Equal values
         // still collide: sizes 100 and 100 with centres 100 apart collide.
         Vector2 totalVec = center1 - center2;
-        totalVec.X = (float)Math.Abs(totalVec.X);
-        totalVec.Y = (float)Math.Abs(totalVec.Y);
+        totalVec.X = Math.Abs(totalVec.X);
+        totalVec.Y = Math.Abs(totalVec.Y);
         Vector2 sizes = shape2.Size + shape1.Size;
         sizes = sizes / 2.0f;
 

@@ -58,7 +58,7 @@ namespace MapTools
             base.Draw(gameTime, view, projection, camPos);
 
             // The index below assumes VisData is never empty.
-            System.Collections.ObjectModel.ReadOnlyCollection<float> collection = MusicPlayer.Mp3MusicPlayer.VisData;
+            System.Collections.ObjectModel.ReadOnlyCollection<float> visData = MusicPlayer.Mp3MusicPlayer.VisData;
 
             m_iTimer += gameTime.ElapsedMilli;
             for (int i = 0; i < NUM_BREAK; i++)
@@ -69,10 +69,10 @@ namespace MapTools
                 Matrix scaleMat = Matrix.CreateScale(2, scaleToSqLength, scaleToSqLength);
                 // Each slice rises by up to 40 times its sampled music level, with samples spread
                 // evenly across the data.
-                Matrix transMat = Matrix.CreateTranslation(new Vector3(0, m_shape.Position.Y - 2 + 40 * collection[(int)(i / (float)NUM_BREAK * collection.Count)], m_shape.Position.X - m_shape.Size.X / 2 + i / (float)NUM_BREAK * m_shape.Size.X) / 100f);
+                Matrix transMat = Matrix.CreateTranslation(new Vector3(0, m_shape.Position.Y - 2 + 40 * visData[(int)(i / (float)NUM_BREAK * visData.Count)], m_shape.Position.X - m_shape.Size.X / 2 + i / (float)NUM_BREAK * m_shape.Size.X) / 100f);
                 // Frame period runs from 70 to 124 ms over every ten slices so neighbours flicker
                 // out of step, cycling 4 frames.
-                CharacterModelsContainer.AddDraw(m_iModelInd, (int)(m_iTimer / (100 * (0.7f + 0.6f * (i % 10 / (float)10)))) % 4,
+                CharacterModelsContainer.AddDraw(m_iModelInd, (int)(m_iTimer / (100 * (0.7f + 0.6f * (i % 10 / 10f)))) % 4,
                     Matrix.CreateScale(m_scale) * scaleMat * transMat * Matrix.CreateTranslation(new Vector3(0, m_shape.Size.Y / 100f / 2 - scaleToSqLength - 2.7f, 0)),
                     Color.White);
             }

@@ -20,9 +20,9 @@ namespace MapTools
         private List<Vector2> m_vSpawnPositions;
 
         // A bunch of different ways to spawn different types of enemies
-        private List<EnemySpawnPattern> m_enemyDefinitions;
+        private List<EnemySpawnPattern> m_spawnPatterns;
         /// <summary>
-        /// Parallel to m_enemyDefinitions by index; weights need not sum to 1.
+        /// Parallel to m_spawnPatterns by index; weights need not sum to 1.
         /// </summary>
         private List<float> m_enemySpawnProbabilities;
 
@@ -60,7 +60,7 @@ namespace MapTools
         {
             m_objContainer = objContainer;
             m_vSpawnPositions = new List<Vector2>(50);
-            m_enemyDefinitions = new List<EnemySpawnPattern>(50);
+            m_spawnPatterns = new List<EnemySpawnPattern>(50);
             m_enemySpawnProbabilities = new List<float>(50);
             m_spawnQueue = new List<GenericEnemyDefinition>(50);
             m_spawnQueueTimers = new List<int>(50);
@@ -74,14 +74,14 @@ namespace MapTools
 
         public void ClearPatterns()
         {
-            for (int i = 0; i < m_enemyDefinitions.Count; i++)
+            for (int i = 0; i < m_spawnPatterns.Count; i++)
             {
                 // Patterns go back to the pool rather than being discarded, so AddPattern can
                 // reuse them.
-                m_enemySpawnPool.Add(m_enemyDefinitions[i]);
+                m_enemySpawnPool.Add(m_spawnPatterns[i]);
             }
 
-            m_enemyDefinitions.Clear();
+            m_spawnPatterns.Clear();
             m_enemySpawnProbabilities.Clear();
         }
 
@@ -105,7 +105,7 @@ namespace MapTools
             e.DifficultyLevel = difficulty;
             e.Delays = delays;
 
-            m_enemyDefinitions.Add(e);
+            m_spawnPatterns.Add(e);
             m_enemySpawnProbabilities.Add(probability);
         }
 
@@ -152,14 +152,14 @@ namespace MapTools
             {
                 if (rand <= m_enemySpawnProbabilities[i])
                 {
-                    return m_enemyDefinitions[i];
+                    return m_spawnPatterns[i];
                 }else{
                     rand -= m_enemySpawnProbabilities[i];
                 }
             }
 
             // Reached only if rounding leaves rand above the last weight.
-            return m_enemyDefinitions[0];
+            return m_spawnPatterns[0];
         }
 
         /// <summary>

@@ -37,8 +37,8 @@ namespace MapTools
             AnimComponent a = CharacterModelsContainer.GetAnimComponent(m_gemIndex);
             this.m_gemFrames = a.Frames.Count;
             // Scales the model so its height becomes one unit. For example, YDim 10 gives 0.1.
-            this.m_fScale = 1.0f / (float)a.YDim;
-            this.m_charScale = new Vector3(0, (float)a.YDim, (float)a.ZDim);
+            this.m_fScale = 1.0f / a.YDim;
+            this.m_charScale = new Vector3(0, a.YDim, a.ZDim);
             this.Gravity = true;
             this.Position = level.GetGemSpawnPosition(playerPos);
 
@@ -65,8 +65,8 @@ namespace MapTools
                     this.m_gemFrames = a.Frames.Count;
                     // Unlike the constructor, this also scales by shape height over 100. For
                     // example, YDim 10 on a 200-high shape gives 0.2.
-                    this.m_fScale = 1.0f / (float)a.YDim * (m_shape.Size.Y / 100.0f);
-                    this.m_charScale = new Vector3(0, (float)a.YDim, (float)a.ZDim);
+                    this.m_fScale = 1.0f / a.YDim * (m_shape.Size.Y / 100.0f);
+                    this.m_charScale = new Vector3(0, a.YDim, a.ZDim);
                 }
             }
         }
@@ -83,8 +83,7 @@ namespace MapTools
             // The cast assumes every object in collision group 1 is a Player.
             if (c != null && c.Shape.CollisionGroup == 1)
             {
-                Player p = (Player)c;
-                m_onGrab(p);
+                m_onGrab((Player)c);
                 SoundManager.AddSoundToPlay(m_pickup, 1.0f, 0.0f);
                 this.Destroy = true;
                 this.Active = false;

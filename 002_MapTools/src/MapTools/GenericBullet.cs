@@ -241,9 +241,7 @@ namespace MapTools
                 base.Update(gameTime);
                 
                 // Range is spent by the distance actually moved after collision, not by speed.
-                float dist = (posPrev - Position).Length();
-
-                m_fDistanceAvailable -= dist;
+                m_fDistanceAvailable -= (posPrev - Position).Length();
                 
                 // The bullet ends when its time or its range runs out, whichever first.
                 if(m_iExpireTimer < 0 || m_fDistanceAvailable < 0)

@@ -42,7 +42,7 @@ namespace MapTools
 
         protected override void FireAction(ObjectContainer objectManager, Vector2 firePosition, LevelObject fireer, LevelObject target, bool isFacingLeft)
         {
-            Vector2 fireNew = firePosition + m_vShotOffset;
+            Vector2 shotPosition = firePosition + m_vShotOffset;
 
             for (int i = 0; i < m_iNumBulletsPerShot; i++)
             {
@@ -58,13 +58,13 @@ namespace MapTools
                 if (m_bSpreadRandom)
                     angle = angle + RandomGen.GetRand(-m_fSpreadDist / 2, m_fSpreadDist / 2);
                 else if (m_iNumBulletsPerShot > 1)
-                    angle = angle - m_fSpreadDist / 2 + m_fSpreadDist * ((float)i / (float)(m_iNumBulletsPerShot - 1));
+                    angle = angle - m_fSpreadDist / 2 + m_fSpreadDist * ((float)i / (m_iNumBulletsPerShot - 1));
 
                 // The angle is mirrored for left-facing shots so an upward aim stays upward on
                 // either side.
                 shotVel = VectorTools.Rotate(shotVel, isFacingLeft ? angle : -angle);
 
-                GenericBullet b = GunBulletPool.SpawnBullet(m_objectManager, m_bulletDefinition, fireNew, shotVel);
+                GenericBullet b = GunBulletPool.SpawnBullet(m_objectManager, m_bulletDefinition, shotPosition, shotVel);
                 objectManager.AddObject(b);
             }
         }

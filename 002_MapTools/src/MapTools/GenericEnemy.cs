@@ -250,16 +250,14 @@ namespace MapTools
                         m_fRotation = MathHelper.Pi;
                 }
 
-                float rot = m_fRotation;
-
                 Matrix trans = Matrix.CreateTranslation(-m_charScale / 2) *
                Matrix.CreateScale(m_fOptimizedScale) *
                //Create the up and down motion -- a sideways foot plant
-               Matrix.CreateFromYawPitchRoll(rot, (float)Math.Sin(((m_iAnimTimer) / ((float)m_iMaxTime / 2.0f)) * MathHelper.Pi * 2) / 6.0f, 0) *
+               Matrix.CreateFromYawPitchRoll(m_fRotation, (float)Math.Sin(((m_iAnimTimer) / (m_iMaxTime / 2.0f)) * MathHelper.Pi * 2) / 6.0f, 0) *
                Matrix.CreateTranslation(new Vector3(0, m_shape.Position.Y, m_shape.Position.X) / 100);
 
 
-                CharacterModelsContainer.AddDraw(m_iModel, (int)(m_iAnimTimer / m_iFramerate) % m_numFrames, trans, Color.White);
+                CharacterModelsContainer.AddDraw(m_iModel, (m_iAnimTimer / m_iFramerate) % m_numFrames, trans, Color.White);
 
                 if (m_iAnimTimer >= m_iMaxTime)
                     m_iAnimTimer -= m_iMaxTime;
@@ -366,10 +364,7 @@ namespace MapTools
 
                 for (int i = 0; i < numShards; i++)
                 {
-                    Color t = Color.Red;
-
-                    
-                    QuickParticle p = ParticlePool.SpawnParticle(t,
+                    QuickParticle p = ParticlePool.SpawnParticle(Color.Red,
                         VectorTools.Rotate(part, RandomGen.GetRand(-.4f, .4f)) *
                         RandomGen.GetRand(700f, 2000f),
                         .2f);

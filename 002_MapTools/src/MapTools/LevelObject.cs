@@ -175,19 +175,19 @@ namespace MapTools
 					esc.Normalize();
 
 					//remove the velocity in the direction of the escape vector
-					float a = Vector2.Dot(esc, m_vVelocity);
+					float velAlongEsc = Vector2.Dot(esc, m_vVelocity);
 
 					//theoretically should never be false because this returned a collision
-					if (a <= m_vVelocity.Length())
+					if (velAlongEsc <= m_vVelocity.Length())
 					{
-						m_vVelocity -= esc * a;
+						m_vVelocity -= esc * velAlongEsc;
 
 						// An escape with negative Y counts as standing on the ground.
 						if (esc.Y < 0)
 							m_bOnGround = true;
 					}
 
-					if(iteration < 8)
+					if(iteration < MAX_ITER)
 						CheckCollisionsLevel(gameTime, iteration + 1);
 				}
 			}

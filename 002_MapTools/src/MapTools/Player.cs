@@ -203,16 +203,16 @@ namespace MapTools
                 {
                     m_vVelocity = new Vector2(0, 0);
                 }
-                float baseVelocity = 1;
+                float speedMultiplier = 1;
                 // The 1.4x boost applies only when the facing direction matches the sign of the
                 // velocity. Velocity is multiplied before base.Update and divided after, so the
                 // stored velocity never keeps the boost.
                 if ((m_bLeft == m_vVelocity.X < 0) && m_bSpeedBoost) {
-                    baseVelocity = 1.4f;
+                    speedMultiplier = 1.4f;
                 }
-                m_vVelocity.X *= baseVelocity;
+                m_vVelocity.X *= speedMultiplier;
                 base.Update(gameTime);
-                m_vVelocity.X /= baseVelocity;
+                m_vVelocity.X /= speedMultiplier;
 
                 if (m_bOnGround)
                 {
@@ -476,36 +476,36 @@ namespace MapTools
             }
         }
 
-        public void DamagePlayer(float f, bool isBullet, Vector2 vel)
+        public void DamagePlayer(float damage, bool isBullet, Vector2 vel)
         {
             // The shield blocks only bullets whose velocity sign does not match the facing,
             // meaning shots coming from the front.
             if (!m_bShield || !isBullet || (vel.X < 0) == m_bLeft) {
                 if (!m_bDead)
                 {
-                    SceneComponents.AnimComponent a = m_cubeanimComp;
-                    float particleScale = 1f / a.YDim;
-                    for (int x = 0; x < a.XDim; x++)
+                    SceneComponents.AnimComponent anim = m_cubeanimComp;
+                    float particleScale = 1f / anim.YDim;
+                    for (int x = 0; x < anim.XDim; x++)
                     {
-                        for (int y = 0; y < a.YDim; y++)
+                        for (int y = 0; y < anim.YDim; y++)
                         {
-                            for (int z = 0; z < a.ZDim; z++)
+                            for (int z = 0; z < anim.ZDim; z++)
                             {
                                 // Each solid voxel of the current frame becomes a particle,
                                 // mirrored in Z according to facing, so the body bursts apart.
-                                if (a.Frames[(m_iAnimTimer / PRE_JUMP_TIME) % m_iNumFrames].GetBlockColor(x, y, z) != null)
+                                if (anim.Frames[(m_iAnimTimer / PRE_JUMP_TIME) % m_iNumFrames].GetBlockColor(x, y, z) != null)
                                 {
-                                    Color c = a.Frames[(m_iAnimTimer / PRE_JUMP_TIME) % m_iNumFrames].GetBlockColor(x, y, z).Value;
+                                    Color c = anim.Frames[(m_iAnimTimer / PRE_JUMP_TIME) % m_iNumFrames].GetBlockColor(x, y, z).Value;
                                     QuickParticle qp = ParticlePool.SpawnParticle(c, MathTools.VectorTools.Rotate(new Vector2(0f, 1f), RandomGen.GetRand(-1f, 1f)) * RandomGen.GetRand(700f, 2000f), 1.5f * particleScale);
                                     if (m_bLeft)
                                     {
-                                        qp.Position = Position + new Vector2((-a.ZDim / 2f + z),
-                                            (-a.YDim / 2f + y)) * 100 * particleScale;
+                                        qp.Position = Position + new Vector2((-anim.ZDim / 2f + z),
+                                            (-anim.YDim / 2f + y)) * 100 * particleScale;
                                     }
                                     else
                                     {
-                                        qp.Position = Position + new Vector2((a.ZDim / 2f - z),
-                                            (-a.YDim / 2f + y)) * 100 * particleScale;
+                                        qp.Position = Position + new Vector2((anim.ZDim / 2f - z),
+                                            (-anim.YDim / 2f + y)) * 100 * particleScale;
                                     }
                                     m_objContainer.AddObject(qp);
                                 }

@@ -121,8 +121,7 @@ namespace MapTools
 				//set gun and create a new one for the next area of the level
 				p.SetGun(newGun, name);
 				// A replacement is created at a new random spot before this one is flagged.
-				LevelObject o = new PlayerPickup(m_objContainer);
-				m_objContainer.AddObject(o);
+				m_objContainer.AddObject(new PlayerPickup(m_objContainer));
 				SoundManager.AddSoundToPlay(m_pickup, 1, 0, 0);
 				Destroy = true;
 				m_cube.Dispose();

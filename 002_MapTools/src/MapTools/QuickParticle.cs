@@ -28,7 +28,7 @@ namespace MapTools
             m_objContainer = container;
             m_color = c;
 
-            m_scale = (float)1;
+            m_scale = 1f;
 
             m_fStartscale = startScale;
 
@@ -96,12 +96,11 @@ namespace MapTools
             
 
             Matrix instanceScale = Matrix.CreateScale(m_fStartscale * m_scale);
-            Vector3 ti = new Vector3(0, m_shape.Position.Y, m_shape.Position.X) /  100;
-            Matrix instanceTunnel = Matrix.CreateTranslation(ti );
+            Matrix instanceTranslation = Matrix.CreateTranslation(new Vector3(0, m_shape.Position.Y, m_shape.Position.X) / 100);
 
 
 
-            CharacterModelsContainer.AddDraw(2, 0, instanceScale * instanceTunnel, m_color);
+            CharacterModelsContainer.AddDraw(2, 0, instanceScale * instanceTranslation, m_color);
             }
             
         }
