@@ -39,10 +39,10 @@ namespace NarrativeManager
 			m_choices = new List<List<List<ActionableDecision>>>();
 
 			//filling in choices
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < (int)ActionTypes.MAX_ACTION_TYPE; ++i)
 			{
 				m_choices.Add(new List<List<ActionableDecision>>());
-				for (int j = 0; j < 10; ++j)
+				for (int j = 0; j < ActionableDecision.MAX_DIFFICULTY_LEVEL; ++j)
 				{
 					m_choices[i].Add(new List<ActionableDecision>());
 				}

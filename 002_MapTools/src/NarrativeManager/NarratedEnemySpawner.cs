@@ -33,65 +33,65 @@ namespace NarrativeManager
             m_availDelays = new List<List<int>>();
             m_availEnemyDefinitions = new List<List<GenericEnemyDefinition>>();
 
-            List<int> EnemyProbs = new List<int>();
+            List<int> enemyTypes = new List<int>();
 
             if (type == 0)
             {
-                EnemyProbs.Add((int)ENEMY_TYPES.DRAGON);
-                EnemyProbs.Add((int)ENEMY_TYPES.ZOMBIE_BIG); 
-                EnemyProbs.Add((int)ENEMY_TYPES.BOMBBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.SLIMEBOOM);
-                EnemyProbs.Add((int)ENEMY_TYPES.ZOMBIE_FAT);
-                EnemyProbs.Add((int)ENEMY_TYPES.SHIELDBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.ARMADILLO);
-                EnemyProbs.Add((int)ENEMY_TYPES.KNIGHT);
+                enemyTypes.Add((int)ENEMY_TYPES.DRAGON);
+                enemyTypes.Add((int)ENEMY_TYPES.ZOMBIE_BIG); 
+                enemyTypes.Add((int)ENEMY_TYPES.BOMBBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.SLIMEBOOM);
+                enemyTypes.Add((int)ENEMY_TYPES.ZOMBIE_FAT);
+                enemyTypes.Add((int)ENEMY_TYPES.SHIELDBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.ARMADILLO);
+                enemyTypes.Add((int)ENEMY_TYPES.KNIGHT);
             }
 
             else if (type == 1)
             {
-                EnemyProbs.Add((int)ENEMY_TYPES.JUMPBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.ZOMBIE_SPEED);
-                EnemyProbs.Add((int)ENEMY_TYPES.CENTISHOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.SLIMESPITTER);
-                EnemyProbs.Add((int)ENEMY_TYPES.FLYBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.TOASTERBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.ZOMBIE_PUKE);
-                EnemyProbs.Add((int)ENEMY_TYPES.BOMBER);
+                enemyTypes.Add((int)ENEMY_TYPES.JUMPBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.ZOMBIE_SPEED);
+                enemyTypes.Add((int)ENEMY_TYPES.CENTISHOT);
+                enemyTypes.Add((int)ENEMY_TYPES.SLIMESPITTER);
+                enemyTypes.Add((int)ENEMY_TYPES.FLYBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.TOASTERBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.ZOMBIE_PUKE);
+                enemyTypes.Add((int)ENEMY_TYPES.BOMBER);
             }
 
             else if (type == 2)
             {
-                EnemyProbs.Add((int)ENEMY_TYPES.ZOMBIE);
-                EnemyProbs.Add((int)ENEMY_TYPES.RUNNER);
-                EnemyProbs.Add((int)ENEMY_TYPES.SKELETON);
-                EnemyProbs.Add((int)ENEMY_TYPES.SPEARMAN);
-                EnemyProbs.Add((int)ENEMY_TYPES.SKURRYBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.SLIME);
-                EnemyProbs.Add((int)ENEMY_TYPES.ZOMBIE_LEAP);
+                enemyTypes.Add((int)ENEMY_TYPES.ZOMBIE);
+                enemyTypes.Add((int)ENEMY_TYPES.RUNNER);
+                enemyTypes.Add((int)ENEMY_TYPES.SKELETON);
+                enemyTypes.Add((int)ENEMY_TYPES.SPEARMAN);
+                enemyTypes.Add((int)ENEMY_TYPES.SKURRYBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.SLIME);
+                enemyTypes.Add((int)ENEMY_TYPES.ZOMBIE_LEAP);
 
             }
 
             else if (type == 3)
             {
-                EnemyProbs.Add((int)ENEMY_TYPES.NINJA);
-                EnemyProbs.Add((int)ENEMY_TYPES.BIGBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.SPIDERBOT);
-                EnemyProbs.Add((int)ENEMY_TYPES.HORSE);
-                EnemyProbs.Add((int)ENEMY_TYPES.LONGLEGS);
-                EnemyProbs.Add((int)ENEMY_TYPES.MEATBOI);
+                enemyTypes.Add((int)ENEMY_TYPES.NINJA);
+                enemyTypes.Add((int)ENEMY_TYPES.BIGBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.SPIDERBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.HORSE);
+                enemyTypes.Add((int)ENEMY_TYPES.LONGLEGS);
+                enemyTypes.Add((int)ENEMY_TYPES.MEATBOI);
             }
 
             else if (type == 4)
             {
-                EnemyProbs.Add((int)ENEMY_TYPES.ZOMBIE);
-                EnemyProbs.Add((int)ENEMY_TYPES.RUNNER);
-                EnemyProbs.Add((int)ENEMY_TYPES.SKURRYBOT);
+                enemyTypes.Add((int)ENEMY_TYPES.ZOMBIE);
+                enemyTypes.Add((int)ENEMY_TYPES.RUNNER);
+                enemyTypes.Add((int)ENEMY_TYPES.SKURRYBOT);
             }
 
-            for (int i = 0; i < EnemyProbs.Count; i++)
+            for (int i = 0; i < enemyTypes.Count; i++)
             {
 
-                int id = EnemyProbs[i];
+                int id = enemyTypes[i];
                 GenericEnemyDefinition edef = EnemyDefinitionCreator.GenerateEnemyDefenition((ENEMY_TYPES)id);
 
                 List<GenericEnemyDefinition> edefL = new List<GenericEnemyDefinition>();

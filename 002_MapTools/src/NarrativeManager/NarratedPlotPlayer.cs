@@ -149,9 +149,8 @@ namespace NarrativeManager
         {
 
 
-            bool autoScroll = Mode == Options.AUTOSCROLL;
             //AUTO scroll
-            if (autoScroll)
+            if (Mode == Options.AUTOSCROLL)
             {
 
                 if (!m_player.IsDead || m_player.Lives > 0)
@@ -384,7 +383,7 @@ namespace NarrativeManager
 
             // Zombie mode keeps zero lives.
             if (Mode != Options.ZOMBIE)
-                m_player.Lives = 5;
+                m_player.Lives = Player.MAX_LIVES;
             m_player.AddScore();
             List<string> songNames = new List<string>();
             songNames.Add("music/incompetech/Failing Defense");

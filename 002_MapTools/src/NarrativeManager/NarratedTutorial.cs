@@ -48,17 +48,17 @@ namespace NarrativeManager
                 if (!m_bPlayedFirsttutorial && m_player.Score < 1)
                 {
                     m_bPlayedFirsttutorial = true;
-                    if (m_narratedPlot.Mode == 0)
+                    if (m_narratedPlot.Mode == Options.STANDARD)
                     {
-                        m_narrator.AddToPlayQueue(1);
+                        m_narrator.AddToPlayQueue((int)Narrator.TEXTS.TUTORIAL1);
                     }
-                    else if (m_narratedPlot.Mode == 1)
+                    else if (m_narratedPlot.Mode == Options.AUTOSCROLL)
                     {
-                        m_narrator.AddToPlayQueue(2);
+                        m_narrator.AddToPlayQueue((int)Narrator.TEXTS.TUTORIAL1M1);
                     }
-                    else if (m_narratedPlot.Mode == 2)
+                    else if (m_narratedPlot.Mode == Options.ZOMBIE)
                     {
-                        m_narrator.AddToPlayQueue(3);
+                        m_narrator.AddToPlayQueue((int)Narrator.TEXTS.TUTORIALM2);
                     }
                 }
             }
@@ -76,9 +76,9 @@ namespace NarrativeManager
             {
                 if (!m_bEnemyRespawned)
                 {
-                    if (m_narratedPlot.Mode == 0)
+                    if (m_narratedPlot.Mode == Options.STANDARD)
                     {
-                        m_narrator.AddToPlayQueue(4);
+                        m_narrator.AddToPlayQueue((int)Narrator.TEXTS.TUTORIAL2);
                     }
                     m_bEnemyRespawned = true;
                 }
@@ -101,9 +101,9 @@ namespace NarrativeManager
                 if (!m_bGunTutorial)
                 {
                     m_bGunTutorial = true;
-                    if (m_narratedPlot.Mode == 0)
+                    if (m_narratedPlot.Mode == Options.STANDARD)
                     {
-                        m_narrator.AddToPlayQueue(5);
+                        m_narrator.AddToPlayQueue((int)Narrator.TEXTS.TUTORIAL3);
                     }
                 }
             }
@@ -112,9 +112,9 @@ namespace NarrativeManager
                 if (!m_bGunTutorial2)
                 {
                     m_bGunTutorial2 = true;
-                    if (m_narratedPlot.Mode == 0)
+                    if (m_narratedPlot.Mode == Options.STANDARD)
                     {
-                        m_narrator.AddToPlayQueue(6);
+                        m_narrator.AddToPlayQueue((int)Narrator.TEXTS.TUTORIAL4);
                     }
                 }
             }

@@ -95,7 +95,7 @@ namespace NarrativeManager
       if (firstRun)
       {
         firstRun = false;
-        AddToPlayQueue(0);
+        AddToPlayQueue((int)TEXTS.WELCOME1);
         // The first instance starts the welcome line at once, and later instances stop whatever is
         // playing.
         MusicPlayer.Mp3MusicPlayer.Initialize(m_playQueue[0]);
@@ -145,14 +145,14 @@ namespace NarrativeManager
       float scale = 0.24F;
       if(m_iTheme == 0){
         // The mouth opens when audio intensity reaches 0.15.
-        m_faces[m_iTheme].OptimizedFrames[(int)(intense < 0.15 ? 0 : 1)].Draw(
+        m_faces[m_iTheme].OptimizedFrames[intense < 0.15 ? 0 : 1].Draw(
           Matrix.CreateTranslation(0, -m_faces[m_iTheme].YDim/2f, -m_faces[m_iTheme].ZDim/2f) * Matrix.CreateScale(1,scale,scale) * Matrix.CreateFromYawPitchRoll(angleY,0,angleX) *
           Matrix.CreateTranslation(3, cam.Y, cam.Z), view, proj, 0, cam);
       }else{
-        scale = 0.14F + (float)intense/2.4F;
+        scale = 0.14F + intense/2.4F;
         // Tripling the intensity and taking the fraction cycles through the frames; Min keeps the
         // index within range.
-        m_faces[m_iTheme].OptimizedFrames[Math.Min(m_faces[m_iTheme].OptimizedFrames.Count - 1, (int)(m_faces[m_iTheme].OptimizedFrames.Count * Math.Min(1,((float)intense*3) % 1)))].Draw(
+        m_faces[m_iTheme].OptimizedFrames[Math.Min(m_faces[m_iTheme].OptimizedFrames.Count - 1, (int)(m_faces[m_iTheme].OptimizedFrames.Count * Math.Min(1,(intense*3) % 1)))].Draw(
           Matrix.CreateTranslation(0, -m_faces[m_iTheme].YDim / 2f, -m_faces[m_iTheme].ZDim / 2f) * Matrix.CreateScale(1, scale, scale) * Matrix.CreateFromYawPitchRoll(angleY, 0, angleX) *
           Matrix.CreateTranslation(3, cam.Y, cam.Z), view, proj, 0, cam);
       }

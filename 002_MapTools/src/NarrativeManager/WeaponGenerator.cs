@@ -180,9 +180,9 @@ public static class WeaponGenerator
     public static void GenerateDropMine()
     {
         var expl = new BulletDefinition(3) { BulletExpireTime = 100, BulletDamage = 100, PiercesTargets = true, PiercesLand = true, ShotSize = 500,BulletGraphicIndex = CharacterModelsContainer.GetModelIndex("images/guns/explosion")};
-        // Despite its name, gData here is the explosion gun fired through the mine's DeathGun. The
-        // gun actually given to the player is gData2.
-        var gData = new GunDefinition(50 ,false,SoundManager.GetSoundEffect("sfx/explode"),true,0,0,0,1,1,true,new Vector2(), new Vector2(-1000,304),CharacterModelsContainer.GetModelIndex("images/guns/minigun"),new Vector2(-30,-30),0.07f,expl);
+        // deathgun is the explosion gun fired through the mine's DeathGun. The gun actually given
+        // to the player is gData.
+        var deathgun = new GunDefinition(50 ,false,SoundManager.GetSoundEffect("sfx/explode"),true,0,0,0,1,1,true,new Vector2(), new Vector2(-1000,304),CharacterModelsContainer.GetModelIndex("images/guns/minigun"),new Vector2(-30,-30),0.07f,expl);
         
         var bData = new BulletDefinition(3)
         {
@@ -191,13 +191,13 @@ public static class WeaponGenerator
             ShotSize = 50,
             BouncePow = 0f,
             BulletGraphicIndex = CharacterModelsContainer.GetModelIndex("images/guns/mine"),
-            DeathGun = gData
+            DeathGun = deathgun
         };
         
-        // gData2 is built after bData because it takes bData, which already holds the explosion
+        // gData is built after bData because it takes bData, which already holds the explosion
         // gun.
-        var gData2 = new GunDefinition(800,false,SoundManager.GetSoundEffect("sfx/throw"),true,0,0,0,1,1,true,new Vector2(), new Vector2(),CharacterModelsContainer.GetModelIndex("images/guns/mine"),new Vector2(-30,-30),0.07f,bData);
-        m_player.SetGun(gData2,"Mines");
+        var gData = new GunDefinition(800,false,SoundManager.GetSoundEffect("sfx/throw"),true,0,0,0,1,1,true,new Vector2(), new Vector2(),CharacterModelsContainer.GetModelIndex("images/guns/mine"),new Vector2(-30,-30),0.07f,bData);
+        m_player.SetGun(gData,"Mines");
     }
     
     public static void GenerateLaserPistol()
@@ -312,12 +312,12 @@ public static class WeaponGenerator
     {
         // Unlike the other 500-size explosions, this one sets no BulletGraphicIndex.
         var expl = new BulletDefinition(3) { BulletExpireTime = 100, BulletDamage = 100, PiercesTargets = true, PiercesLand = true, ShotSize = 500};
-        var gData = new GunDefinition(50,false,SoundManager.GetSoundEffect("sfx/machinegun"),true,0,0,0,1,1, true, new Vector2(), new Vector2(-1000, 304),CharacterModelsContainer.GetModelIndex("images/guns/bomb"),new Vector2(-110,-30),0.07f,expl);
+        var deathgun = new GunDefinition(50,false,SoundManager.GetSoundEffect("sfx/machinegun"),true,0,0,0,1,1, true, new Vector2(), new Vector2(-1000, 304),CharacterModelsContainer.GetModelIndex("images/guns/bomb"),new Vector2(-110,-30),0.07f,expl);
         
-        // The bomb bullet carries the explosion gun gData, which must therefore be built first.
-        var exp = new BulletDefinition(3) { GravityEffect = 1, DeathGun = gData,BulletExpireTime = 2000, BouncePow = 1f, ShotSize = 50,BulletGraphicIndex = CharacterModelsContainer.GetModelIndex("images/guns/bomb") };
-        var gData2 = new GunDefinition(600,false,SoundManager.GetSoundEffect("sfx/machinegun"),true,-0.8f,500,0,1,1,true,new Vector2(),new Vector2(),CharacterModelsContainer.GetModelIndex("images/guns/bomb"),new Vector2(-70,-30),0.07f,exp);
-        m_player.SetGun(gData2, "Bombs");
+        // The bomb bullet carries the explosion gun deathgun, which must therefore be built first.
+        var bData = new BulletDefinition(3) { GravityEffect = 1, DeathGun = deathgun,BulletExpireTime = 2000, BouncePow = 1f, ShotSize = 50,BulletGraphicIndex = CharacterModelsContainer.GetModelIndex("images/guns/bomb") };
+        var gData = new GunDefinition(600,false,SoundManager.GetSoundEffect("sfx/machinegun"),true,-0.8f,500,0,1,1,true,new Vector2(),new Vector2(),CharacterModelsContainer.GetModelIndex("images/guns/bomb"),new Vector2(-70,-30),0.07f,bData);
+        m_player.SetGun(gData, "Bombs");
     }
 
     public static void GenerateBackFire()

@@ -142,22 +142,22 @@ namespace VoxelPlatformer
                 MaxAutoScroll = reader.ReadInt32();
                 MaxZombie = reader.ReadInt32();
             }
-            int num = reader.ReadInt32();
-            for (int i = 0; i < num; i++)
+            int count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
             {
                 m_checkPointHeights.Add(reader.ReadInt32());
             }
 
             if (version >= 3)
             {
-                num = reader.ReadInt32();
-                for (int i = 0; i < num; i++)
+                count = reader.ReadInt32();
+                for (int i = 0; i < count; i++)
                 {
                     m_checkAutoScrollPointHeights.Add(reader.ReadInt32());
                 }
 
-                num = reader.ReadInt32();
-                for (int i = 0; i < num; i++)
+                count = reader.ReadInt32();
+                for (int i = 0; i < count; i++)
                 {
                     m_checkZombiePointHeights.Add(reader.ReadInt32());
                 }
