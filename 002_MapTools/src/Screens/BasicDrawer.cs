@@ -37,16 +37,16 @@ namespace Screens
 			StreamReader reader = new StreamReader("Tiles/backObj");
 			BinaryReader filereader = new BinaryReader(reader.BaseStream);
 
-			AnimComponent sample = new AnimComponent(filereader, false, false);
-			sample.OptimizeFrames(false, 1f / sample.XDim);
+			AnimComponent backSample = new AnimComponent(filereader, false, false);
+			backSample.OptimizeFrames(false, 1f / backSample.XDim);
 
 			filereader.Close();
 
 			reader = new StreamReader("Tiles/frontObj");
 			filereader = new BinaryReader(reader.BaseStream);
 
-			AnimComponent sample2 = new AnimComponent(filereader, false, false);
-			sample2.OptimizeFrames(false, 1f / sample2.XDim);
+			AnimComponent frontSample = new AnimComponent(filereader, false, false);
+			frontSample.OptimizeFrames(false, 1f / frontSample.XDim);
 
 			filereader.Close();
 			
@@ -55,8 +55,8 @@ namespace Screens
 			{
 				// All handlers of a layer share that layer's first optimised frame; only the index
 				// passed in differs.
-				m_instancesBack[i] = new ShapeInstanceHandler((byte)i, sample.OptimizedFrames[0]);
-				m_instancesFront[i] = new ShapeInstanceHandler((byte)i, sample2.OptimizedFrames[0]);
+				m_instancesBack[i] = new ShapeInstanceHandler((byte)i, backSample.OptimizedFrames[0]);
+				m_instancesFront[i] = new ShapeInstanceHandler((byte)i, frontSample.OptimizedFrames[0]);
 			}
 
 			m_container = new LevelContainer();

@@ -117,15 +117,15 @@ namespace Screens
 			{
 				if(ControlManager.HoldingLeftClick())
 				{
-					Vector2 diff1 = CursorPos() - m_bgSprites[i].Position;
-					if(diff1.Length() < m_bgSprites[i].WidthScale)
+					Vector2 bgDiff = CursorPos() - m_bgSprites[i].Position;
+					if(bgDiff.Length() < m_bgSprites[i].WidthScale)
 					{
 						m_bIsBackIndex = true;
 						m_currentIndex = i;
 					}
 
-					Vector2 diff2 = CursorPos() - m_fgSprites[i].Position;
-					if(diff2.Length() < m_fgSprites[i].WidthScale)
+					Vector2 fgDiff = CursorPos() - m_fgSprites[i].Position;
+					if(fgDiff.Length() < m_fgSprites[i].WidthScale)
 					{
 						m_bIsBackIndex = false;
 						m_currentIndex = i;
@@ -166,7 +166,7 @@ namespace Screens
 
 			if(ControlManager.KeyPressed(Keys.Space))//play!
 			{
-				PlayField f = new PlayField(0);
+				PlayField playField = new PlayField(0);
 
 				// Indexed [column][row]: xDim lists of yDim bytes each.
 				List<List<byte>> background = new List<List<byte>>();
@@ -188,7 +188,7 @@ namespace Screens
 					}
 				}
 
-				f.ChangeLevel(background,foreground);
+				playField.ChangeLevel(background,foreground);
 			}
 
 		}

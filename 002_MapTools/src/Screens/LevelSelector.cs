@@ -41,8 +41,8 @@ namespace Screens
         //title of screen
         string m_title = "Starting Height";
 
-        SpriteInstance m_button;
-        SpriteInstance m_button2;
+        SpriteInstance m_xButton;
+        SpriteInstance m_aButton;
 
         //selection sounds
         SoundEffect m_click1;
@@ -70,12 +70,12 @@ namespace Screens
 
             m_screen = screen;
 
-            m_button = TextureContainer.GetSprite("images/xbutton", new Vector2(), 1000);
-            m_button2 = TextureContainer.GetSprite("images/abutton", new Vector2(), 1000);
-            m_button.Position = m_bg2.Position - new Vector2(210, 0);
-            m_button.SurfaceScale *= 0.5f;
-            m_button2.Position =  m_bg.Position - new Vector2(190, 60);
-            m_button2.SurfaceScale *= 0.5f;
+            m_xButton = TextureContainer.GetSprite("images/xbutton", new Vector2(), 1000);
+            m_aButton = TextureContainer.GetSprite("images/abutton", new Vector2(), 1000);
+            m_xButton.Position = m_bg2.Position - new Vector2(210, 0);
+            m_xButton.SurfaceScale *= 0.5f;
+            m_aButton.Position =  m_bg.Position - new Vector2(190, 60);
+            m_aButton.SurfaceScale *= 0.5f;
 
 
             m_choices = new List<List<string>>();
@@ -195,7 +195,7 @@ namespace Screens
         {
             if (m_modeSel == null)
             {
-                m_button.Draw(gameTime);
+                m_xButton.Draw(gameTime);
                 m_bg.Draw(gameTime);
                 // First row of the five-row window. It follows the selection but is clamped so the
                 // last page stays full. With 8 entries and 6 selected, start = min(6, 3) = 3 and
@@ -214,8 +214,8 @@ namespace Screens
                         c = Color.LightGreen;
                         // Rows are 40 apart, starting 140 below the top edge of m_bg. The button
                         // sits 120 to the left of the highlighted row.
-                        m_button2.Position = m_bg.Position + new Vector2(-120, -m_bg.SurfaceScale.Y / 2f + 140 + 40 * i);
-                        m_button2.Draw(gameTime);
+                        m_aButton.Position = m_bg.Position + new Vector2(-120, -m_bg.SurfaceScale.Y / 2f + 140 + 40 * i);
+                        m_aButton.Draw(gameTime);
                     }
 
                     SceneRenderer.DrawStringCentered(fonts.font5, m_choices[m_mode][start + i], m_bg.Position + new Vector2(0, -m_bg.SurfaceScale.Y / 2f + 140 + 40 * i), c, 1000);

@@ -21,8 +21,8 @@ namespace Screens
         private SpriteInstance m_bg2;
         private LevelSelector m_screen;
         private List<bool> m_bEnabled;
-        private SpriteInstance m_button2;
-        private SpriteInstance m_button3;
+        private SpriteInstance m_aButton;
+        private SpriteInstance m_lockIcon;
 
         public bool Done;
 
@@ -36,10 +36,10 @@ namespace Screens
             m_bg2 = TextureContainer.GetSprite("images/menubg", new Vector2(), 500);
             m_bg2.Position += new Vector2(200, 0);
             m_bg2.SurfaceScale += new Vector2(110, 110);
-            m_button2 = TextureContainer.GetSprite("images/abutton", new Vector2(), 1000);
-            m_button2.SurfaceScale *= 0.5f;
-            m_button3 = TextureContainer.GetSprite("images/lock", new Vector2(), 1000);
-            m_button3.SurfaceScale *= 0.5f;
+            m_aButton = TextureContainer.GetSprite("images/abutton", new Vector2(), 1000);
+            m_aButton.SurfaceScale *= 0.5f;
+            m_lockIcon = TextureContainer.GetSprite("images/lock", new Vector2(), 1000);
+            m_lockIcon.SurfaceScale *= 0.5f;
             m_screen = scr;
             m_choices = new List<string>();
             m_iSelected = 0;
@@ -56,7 +56,7 @@ namespace Screens
             // at least 700 feet; saved heights are stored in units of 1/100 foot.
             if (VoxelPlatformer.SaveManager.MaxNormalHeight < HEIGHT_AUTOSCROLL && (VoxelPlatformer.SaveManager.SavedHeights() == null
                                                                                 || VoxelPlatformer.SaveManager.SavedHeights().Count == 0
-                                                                                || VoxelPlatformer.SaveManager.SavedHeights().Last() / 100f < 700))
+                                                                                || VoxelPlatformer.SaveManager.SavedHeights().Last() / 100f < HEIGHT_AUTOSCROLL))
             {
                 m_descriptions[1] += "\n\n" + "Reach " + HEIGHT_AUTOSCROLL + " feet in\nNormal to unlock.";
                 m_bEnabled.Add(false);
@@ -161,13 +161,13 @@ namespace Screens
                     c = Color.LightGreen;
                     if (m_bEnabled[m_iSelected])
                     {
-                        m_button2.Position = m_bg.Position + new Vector2(-120, -m_bg.SurfaceScale.Y / 2 + 140 + 40 * i);
-                        m_button2.Draw(gameTime);
+                        m_aButton.Position = m_bg.Position + new Vector2(-120, -m_bg.SurfaceScale.Y / 2 + 140 + 40 * i);
+                        m_aButton.Draw(gameTime);
                     }
                     else
                     {
-                        m_button3.Position = m_bg.Position + new Vector2(-120, -m_bg.SurfaceScale.Y / 2 + 140 + 40 * i);
-                        m_button3.Draw(gameTime);
+                        m_lockIcon.Position = m_bg.Position + new Vector2(-120, -m_bg.SurfaceScale.Y / 2 + 140 + 40 * i);
+                        m_lockIcon.Draw(gameTime);
                     }
                 }
                 SceneRenderer.DrawStringCentered(fonts.kootenay, m_choices[start + i], m_bg.Position + new Vector2(0, -m_bg.SurfaceScale.Y / 2 + 140 + 40 * i), c, 1000f);

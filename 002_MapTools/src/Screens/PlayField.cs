@@ -222,8 +222,7 @@ namespace Screens
 
         public void InitPlayer()
         {
-            int index = ControlManager.ActiveMenuIndex;
-            Player p1 = new Player(index, m_ObjContainer);
+            Player p1 = new Player(ControlManager.ActiveMenuIndex, m_ObjContainer);
             m_ObjContainer.AddObject(p1);
             m_player = p1;
         }
@@ -278,11 +277,11 @@ namespace Screens
             float xdiff = 0.5f * (m_container.CameraPos.X - m_vSavedPlayerPos.X);
             if (SceneRenderer.GetScreenDim().X < 1280)
             {
-                cam.X += (float)System.Math.Abs(xdiff/4.0f);
+                cam.X += System.Math.Abs(xdiff/4.0f);
             }
             else
             {
-                cam.X += (float)System.Math.Abs(xdiff/4.0f);
+                cam.X += System.Math.Abs(xdiff/4.0f);
             }
 
             //View matrix  

@@ -40,12 +40,12 @@ namespace Screens
             // An unlock notice appears only on the run that first crosses the threshold. The check
             // reads the old best, so it must come before SetHighHeight. Auto-Scroll unlocks at 700
             // in normal mode, and Zombies at 850 in Auto-Scroll.
-            if (mode == 0 && SaveManager.MaxNormalHeight < 700 && height >= 700)
+            if (mode == 0 && SaveManager.MaxNormalHeight < ModeSelector.HEIGHT_AUTOSCROLL && height >= ModeSelector.HEIGHT_AUTOSCROLL)
             {
                 m_scoreText.Add("Unlocked Auto-Scroll!");
                 sizeMod = 60;
             }
-            if (mode == 1 && SaveManager.MaxAutoScroll < 850 && height >= 850)
+            if (mode == 1 && SaveManager.MaxAutoScroll < ModeSelector.HEIGHT_ZOMBIE && height >= ModeSelector.HEIGHT_ZOMBIE)
             {
                 m_scoreText.Add("Unlocked Zombies!");
                 sizeMod = 60;
